@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using Providers;
 
 using System.Runtime.InteropServices;
 
@@ -125,7 +126,7 @@ namespace SearchLocal
       try
       {
         // http://msdn.microsoft.com/en-us/library/bb761876.aspx
-        if (shellFolder.EnumObjects(IntPtr.Zero, shcont, out pUnknown) == Shell32.S_OK)
+        if (shellFolder.EnumObjects(IntPtr.Zero, (Providers.Shell32.SHCONTF)shcont, out pUnknown) == Shell32.S_OK)
         {
           enumIDList = (IEnumIDList)Marshal.GetTypedObjectForIUnknown(pUnknown, typeof(IEnumIDList));
         }
@@ -157,7 +158,7 @@ namespace SearchLocal
         Marshal.WriteInt32(pStr, 0, 0);	// strret.uType = STRRET_CSTR;
 
         // http://msdn.microsoft.com/en-us/library/bb776618(VS.85).aspx
-        if (shellFolder.GetDisplayNameOf(pidl, displayNameFormat, pStr) == Shell32.S_OK)
+        if (shellFolder.GetDisplayNameOf(pidl, (Providers.Shell32.SHGDN)displayNameFormat, pStr) == Shell32.S_OK)
         {
           // StrRetToBuf writes at most MAX_PATH characters, so longer names are cut to fit. When
           // the shell returned a wide string, StrRetToBuf frees it, so nothing more is freed here

@@ -292,7 +292,7 @@ return RootFolder != null && s_Database.IsAvailable;
         /// <param name="includeIfNotTheseFilterList">List of file types that will qualify the file type to be returned in a search. This will override the file types currently present. This value may be null.</param>
         /// <param name="bIncludeFolders">True to also search for folders that match.</param>
         /// <returns></returns>
-        public Providers.ISearch NewSearch(Providers.ISearchFolder searchScope, bool bRecursive, List<string> includeFilterList, List<string> includeIfNotTheseFilterList, bool bIncludeFolders, int nNumResultsToGet)
+        public Providers.ISearch NewSearch(Providers.ISearchFolder searchScope, bool bRecursive, List<string> includeFilterList, List<string> includeIfNotTheseFilterList, bool bIncludeFolders)
         {
             return new LegacySearch(this, searchScope, bRecursive, includeFilterList, includeIfNotTheseFilterList, bIncludeFolders);
         }

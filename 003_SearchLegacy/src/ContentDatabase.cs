@@ -302,9 +302,10 @@ namespace SearchLegacy
         static int? GetFolderID(string path, DbConnection db)
         {
             // Ancestors are resolved first by recursion, then this name is looked up under the
-            // parent's id. An empty path or a lone separator ends the recursion with null.
+            // parent's id. An empty path or a lone separator ends the recursion with 0, the
+            // parentID of the root folder "Content".
             if (path == "" || path == Path.DirectorySeparatorChar.ToString())
-                return null;
+                return 0;
 
             int? parentID = GetFolderID(Path.GetDirectoryName(path.TrimEnd(new char[] { Path.DirectorySeparatorChar })), db);
 

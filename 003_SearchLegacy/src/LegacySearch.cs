@@ -82,7 +82,7 @@ namespace SearchLegacy
                 // A null list throws here, and the catch below ends the search silently.
                 bool bUseIncludeIfNotTheseIfNecessary = m_IncludeIfNotTheseFilterList.Count > 0;
                 string strFilePath = null;
-                while (m_provider.Database.ReadNext(reader, m_provider.ContentRoot, out strFilePath))
+                while (m_provider.Database.ReadNext(reader, m_provider.ContentRoot, ref strFilePath))
                 {
                     // Returning here drops the batch that has not been flushed yet.
                     if (CancellationPending)

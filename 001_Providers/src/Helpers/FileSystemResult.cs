@@ -321,7 +321,7 @@ namespace Providers.Helpers
             // file. An index of 0 is treated as no icon.
             IntPtr uResult = Shell32.SHGetFileInfo(
                 _path,
-                Shell32.FILE_ATTRIBUTE_NORMAL,
+                (int)Shell32.FILE_ATTRIBUTE_NORMAL,
                 ref shinfo,
                 (uint)Marshal.SizeOf(shinfo),
                 Shell32.SHGFI.SHGFI_SYSICONINDEX | Shell32.SHGFI.SHGFI_USEFILEATTRIBUTES);

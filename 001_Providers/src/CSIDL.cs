@@ -1,4 +1,4 @@
-namespace SearchLocal
+namespace Providers
 {
   /// <summary>
   /// Shell special-folder identifiers. The numbers are defined by Windows and passed straight to
