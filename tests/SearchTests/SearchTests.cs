@@ -69,12 +69,14 @@ namespace SearchTests
             command.ExecuteNonQuery();
         }
 
-        // The paths found, relative to the content root, in order; exact matching as LegacySearch sets it.
+        // The paths found, relative to the content root, in order; quotes and exact matching as
+        // LegacySearch takes them.
         List<string> Search(List<string> volumeLabels, string keywords, string path, bool bRecursive)
         {
             ContentDatabase database = new ContentDatabase();
             Assert.True(database.IsAvailable);
-            DbDataReader reader = database.BeginSearch(m_ContentRoot, volumeLabels, keywords, path, bRecursive, keywords.Contains("*"));
+            bool bMatchExact = keywords.StartsWith("\"") || keywords.Contains("*");
+            DbDataReader reader = database.BeginSearch(m_ContentRoot, volumeLabels, keywords.Trim('\"'), path, bRecursive, bMatchExact);
             List<string> paths = new List<string>();
             string strPath = null;
             while (database.ReadNext(reader, m_ContentRoot, ref strPath))
@@ -84,9 +86,10 @@ namespace SearchTests
         }
 
         [Fact]
-        public void KeywordsMatchAtTheStartOfAKeywordOrOfAWordInItButNotMidWord()
+        public void KeywordsMatchAtTheStartOfAKeywordOrOfAWordInItButNotMidWordAndQuotedOnesExactly()
         {
             Assert.Equal(new[] { "Animals/Cats/tabby.jpg", "Animals/lion.png" }, Search(Clipart11, "cat", null, true));
+            Assert.Equal(new[] { "Animals/Cats/tabby.jpg" }, Search(Clipart11, "\"cat\"", null, true));
         }
 
         [Fact]
@@ -96,9 +99,10 @@ namespace SearchTests
         }
 
         [Fact]
-        public void ANonRecursiveSearchInASubfolderFindsOnlyItsOwnFiles()
+        public void ANonRecursiveSearchInASubfolderFindsOnlyItsOwnFilesAndInAnUnknownOneNone()
         {
             Assert.Equal(new[] { "Animals/lion.png" }, Search(Clipart11, "cat", Path.Combine(m_ContentRoot, "Animals"), false));
+            Assert.Empty(Search(Clipart11, "cat", Path.Combine(m_ContentRoot, "Nowhere"), false));
         }
 
         [Fact]
