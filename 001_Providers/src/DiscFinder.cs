@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Management;
+using System.Threading;
 
 namespace Providers
 {
@@ -23,12 +24,17 @@ namespace Providers
         //CDDrives Property
         private static List<string> CDDrives { get; set; }
 
+        // Live DiscFinder instances, which share EventWatcher
+        private static int s_nInstances = 0;
+
         //
         // Constructor
         //
 
         public DiscFinder()
         {
+            Interlocked.Increment(ref s_nInstances);
+
             //Track CD drives
             DiscoverCDDrives();
 
@@ -37,12 +43,11 @@ namespace Providers
         }
 
         /// <summary>
-        /// EventWatcher is static, so stopping and clearing it here ends disc events for every
-        /// DiscFinder instance, not just this one.
+        /// EventWatcher is static and shared, so only the last DiscFinder to go stops and clears it.
         /// </summary>
         ~DiscFinder()
         {
-            if (EventWatcher != null)
+            if (Interlocked.Decrement(ref s_nInstances) == 0 && EventWatcher != null)
             {
                 EventWatcher.Stop();
                 EventWatcher = null;
@@ -256,9 +261,10 @@ namespace Providers
 
         private void NotifyDiscChanged()
         {
-            if (DiscChanged != null)
+            EventHandler<EventArgs> handler = DiscChanged;
+            if (handler != null)
             {
-                DiscChanged(this, new EventArgs());
+                handler(this, new EventArgs());
             }
         }
 
@@ -269,7 +275,7 @@ namespace Providers
             {
                 PropertyChangedEventArgs args =
                     new PropertyChangedEventArgs(info);
-                PropertyChanged(this, args);
+                handler(this, args);
             }
         }
     }

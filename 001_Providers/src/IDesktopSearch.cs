@@ -38,7 +38,7 @@ namespace Providers
         int CompareIDs(IntPtr lParam, IntPtr pidl1, IntPtr pidl2);
 
         [PreserveSig]
-        int CreateViewObject(IntPtr hwndOwner, Guid riid, out IntPtr ppv);
+        int CreateViewObject(IntPtr hwndOwner, ref Guid riid, out IntPtr ppv);
 
         [PreserveSig]
         int GetAttributesOf(UInt32 cidl,

@@ -12,7 +12,7 @@ namespace Providers
     [InterfaceTypeAttribute(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IExtractImage
     {
-        Int32 GetLocation(
+        void GetLocation(
             [Out(), MarshalAs(UnmanagedType.LPWStr)] StringBuilder pszPathBuffer,
             Int32 cch,
             ref Int32 pdwPriority,
@@ -23,7 +23,7 @@ namespace Providers
         /// <summary>
         /// The returned HBITMAP belongs to the caller and must be freed with DeleteObject.
         /// </summary>
-        Int32 Extract(
+        void Extract(
             [Out()] out IntPtr phBmpThumbnail);
     }
 }

@@ -106,8 +106,8 @@ namespace Providers
                                     else if (provider.IsLibrary)
                                     {
                                         // Registerable libraries go to Providers and other
-                                        // libraries to Libraries. Non-library providers land in
-                                        // neither list and are only reachable through Assemblies.
+                                        // libraries to Libraries. Non-library providers go to
+                                        // Providers.
                                         if (provider.IsRegisterable)
                                         {
                                             NonLibraryList.Add(provider);
@@ -116,6 +116,10 @@ namespace Providers
                                         {
                                             Libraries.Add(provider);
                                         }
+                                    }
+                                    else
+                                    {
+                                        NonLibraryList.Add(provider);
                                     }
                                     // An assembly is recorded only after a provider type has been
                                     // found in it.

@@ -97,6 +97,7 @@ namespace ShellInterop
                     IntPtr hBitmap = bitmap.GetHbitmap();
                     image = ToImageSource(hBitmap);
                     Shell32.DeleteObject(hBitmap);
+                    bitmap.Dispose();
                 }
             }
             catch (Exception)

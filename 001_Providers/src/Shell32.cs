@@ -277,7 +277,7 @@ namespace Providers
         public static extern bool SHGetSpecialFolderPath(IntPtr hwndOwner, [Out] StringBuilder lpszPath, CSIDL nFolder, bool fCreate);
 
         [DllImport("shell32.dll")]
-        public static extern bool SHGetFolderPath(IntPtr hwndOwner, CSIDL nFolder, IntPtr hToken, int dwFlags, [Out] StringBuilder lpszPath);
+        public static extern int SHGetFolderPath(IntPtr hwndOwner, CSIDL nFolder, IntPtr hToken, int dwFlags, [Out] StringBuilder lpszPath);
 
         /// <summary>
         /// The returned PIDL is allocated by the shell, and the caller must free it with
@@ -341,22 +341,28 @@ namespace Providers
 
 
         /// <summary>
-        /// Union overlay: uType picks which field at offset 4 is valid. The fixed offset 4 matches
-        /// only the 32-bit layout.
+        /// uType picks which field of the union u is valid. u follows uType at a pointer's
+        /// alignment, offset 4 in a 32-bit process and 8 in a 64-bit one, and has room for the
+        /// MAX_PATH bytes of cStr.
         /// </summary>
-        [StructLayout(LayoutKind.Explicit)]
+        [StructLayout(LayoutKind.Sequential)]
         public struct STRRET
         {
-            [FieldOffset(0)]
             public uint uType;
-            [FieldOffset(4)]
-            public IntPtr pOleStr;
-            [FieldOffset(4)]
-            public IntPtr pStr;
-            [FieldOffset(4)]
-            public uint uOffset;   // offset into OLESTR for STRRET_OFFSET
-            [FieldOffset(4)]
-            public IntPtr cStr;    // buffer for STRRET_CSTR
+            public UNION u;
+
+            [StructLayout(LayoutKind.Explicit, Size = MAX_PATH, Pack = 8)]
+            public struct UNION
+            {
+                [FieldOffset(0)]
+                public IntPtr pOleStr;
+                [FieldOffset(0)]
+                public IntPtr pStr;
+                [FieldOffset(0)]
+                public uint uOffset;   // offset into OLESTR for STRRET_OFFSET
+                [FieldOffset(0)]
+                public IntPtr cStr;    // buffer for STRRET_CSTR
+            }
         }
         
         /// <summary>

@@ -190,6 +190,7 @@ namespace SearchLocal
 
         Win32API.DestroyIcon(hICon);
         Win32API.DeleteObject(hBitmap);
+        image.Dispose();
         return wpfBitmap;
       }
     }
@@ -271,7 +272,11 @@ namespace SearchLocal
               string title = ShellUtils.GetDisplayName(this.ShellFolder, pidl, Shell32.SHGDN.SHGDN_INFOLDER);
               string path = ShellUtils.GetDisplayName(this.ShellFolder, pidl, Shell32.SHGDN.SHGDN_FORPARSING);
               if (path.Contains("{2227A280-3AEA-1069-A2DE-08002B30309D}")) // {2227A280-3AEA-1069-A2DE-08002B30309D} is the GUID for "Printers and Faxes"
+              {
+                Marshal.FreeCoTaskMem(pidl);
+                pidl = IntPtr.Zero;
                 continue;
+              }
 
               // MSFT doesn't allow us to grab an object using a UNC path, so we need to do some hacky stuff like this
               Folder newFolder = null;
@@ -289,7 +294,9 @@ namespace SearchLocal
               }
               m_subFolders.Add(newFolder);
               // Each ID that Next returns belongs to the caller and comes from the COM allocator.
+              // Cleared once freed, so the finally block does not free it again.
               Marshal.FreeCoTaskMem(pidl);
+              pidl = IntPtr.Zero;
             }
           }
           catch (Exception e2)
@@ -335,6 +342,7 @@ namespace SearchLocal
 
         Win32API.DestroyIcon(hICon);
         Win32API.DeleteObject(hBitmap);
+        image.Dispose();
         return wpfBitmap;
       }
     }

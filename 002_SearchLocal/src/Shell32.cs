@@ -213,22 +213,28 @@ namespace SearchLocal
     }
 
     /// <summary>
-    /// A native union: every field at offset 4 shares the same storage, and uType decides which one
-    /// is meaningful.
+    /// A native union u: every field of it shares the same storage, and uType decides which one
+    /// is meaningful. u follows uType at a pointer's alignment, offset 4 in a 32-bit process and 8
+    /// in a 64-bit one, and has room for the MAX_PATH bytes of cStr.
     /// </summary>
-    [StructLayout(LayoutKind.Explicit)]
+    [StructLayout(LayoutKind.Sequential)]
     public struct STRRET
     {
-      [FieldOffset(0)]
       public uint uType; // One of the STRRET_* values
-      [FieldOffset(4)]
-      public IntPtr pOleStr;       // must be freed
-      [FieldOffset(4)]
-      public IntPtr pStr;          // no free required
-      [FieldOffset(4)]
-      public uint uOffset;   // Offset into SHITEMID
-      [FieldOffset(4)]
-      public IntPtr cStr;
+      public UNION u;
+
+      [StructLayout(LayoutKind.Explicit, Size = MAX_PATH, Pack = 8)]
+      public struct UNION
+      {
+        [FieldOffset(0)]
+        public IntPtr pOleStr;       // must be freed
+        [FieldOffset(0)]
+        public IntPtr pStr;          // no free required
+        [FieldOffset(0)]
+        public uint uOffset;   // Offset into SHITEMID
+        [FieldOffset(0)]
+        public IntPtr cStr;
+      }
     };
 
     /// <summary>
@@ -242,7 +248,7 @@ namespace SearchLocal
         bool fCreate);
 
     [DllImport("shell32.dll")]
-    public static extern bool SHGetFolderPath(
+    public static extern int SHGetFolderPath(
         IntPtr hwndOwner,
         CSIDL nFolder,
         IntPtr hToken,

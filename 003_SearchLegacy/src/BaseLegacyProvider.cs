@@ -226,6 +226,7 @@ return RootFolder != null && s_Database.IsAvailable;
                                 // Stops at the first subkey with a matching label, even when its
                                 // folder does not exist. Later subkeys with the same label are
                                 // never checked.
+                                keyName.Close();
                                 break;
                             }
                             keyName.Close();

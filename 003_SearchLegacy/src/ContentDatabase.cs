@@ -105,17 +105,19 @@ namespace SearchLegacy
 
 
                 selectQuery.CommandType = System.Data.CommandType.Text;
-                DbDataReader reader = selectQuery.ExecuteReader();
-
-                while (reader.Read())
+                using (selectQuery)
+                using (DbDataReader reader = selectQuery.ExecuteReader())
                 {
-                    string fileName = reader.GetString(0);
-                    int parentID = reader.GetInt32(1);
-
-                    string path = GetFullClipartPath(m_DataBase, contentRoot, fileName, parentID);
-                    if (path != null && Directory.Exists(path))
+                    while (reader.Read())
                     {
-                        folders.Add(path);
+                        string fileName = reader.GetString(0);
+                        int parentID = reader.GetInt32(1);
+
+                        string path = GetFullClipartPath(m_DataBase, contentRoot, fileName, parentID);
+                        if (path != null && Directory.Exists(path))
+                        {
+                            folders.Add(path);
+                        }
                     }
                 }
             }
@@ -275,14 +277,17 @@ namespace SearchLegacy
                     selectQuery.CommandText = "SELECT Folders.name, Folders.parentID FROM Folders WHERE (Folders.id = '" + parentID + "')";
                     selectQuery.CommandType = System.Data.CommandType.Text;
 
-                    DbDataReader reader = selectQuery.ExecuteReader();
-                    while (reader.Read())
+                    using (selectQuery)
+                    using (DbDataReader reader = selectQuery.ExecuteReader())
                     {
-                        string folderName = reader.GetString(0);
-                        parentID = Convert.ToInt32(reader.GetValue(1));
-                        if (parentID != 0)
+                        while (reader.Read())
                         {
-                            folderStr = folderName + Path.DirectorySeparatorChar + folderStr;
+                            string folderName = reader.GetString(0);
+                            parentID = Convert.ToInt32(reader.GetValue(1));
+                            if (parentID != 0)
+                            {
+                                folderStr = folderName + Path.DirectorySeparatorChar + folderStr;
+                            }
                         }
                     }
                 }
@@ -320,11 +325,14 @@ namespace SearchLegacy
                 AddParameter(selectQuery, "@name", fileName);
                 selectQuery.CommandType = System.Data.CommandType.Text;
 
-                DbDataReader reader = selectQuery.ExecuteReader();
-                while (reader.Read())
+                using (selectQuery)
+                using (DbDataReader reader = selectQuery.ExecuteReader())
                 {
-                    int id = reader.GetInt32(0);
-                    return id;
+                    while (reader.Read())
+                    {
+                        int id = reader.GetInt32(0);
+                        return id;
+                    }
                 }
             }
             catch (Exception)

@@ -137,7 +137,7 @@ namespace SearchLegacy
                 if (rgResults.Count > 0)
                     Results.AddRange(rgResults);
 
-                dTaskAmount = dTaskAmount / 2f;
+                // The final step adds all that remains of the share.
                 Progress += dTaskAmount;
             }
             catch (Exception)
@@ -146,8 +146,8 @@ namespace SearchLegacy
         }
 
         /// <summary>
-        /// Only IOException is caught here. Other exceptions reach the caller's catch and also skip
-        /// the file search.
+        /// Only IOException and UnauthorizedAccessException are caught here. Other exceptions reach
+        /// the caller's catch and also skip the file search.
         /// </summary>
         void FindFolders(string strKeywords, string searchPath, bool bRecursive, bool bMatchExact)
         {
@@ -179,6 +179,9 @@ namespace SearchLegacy
                     }
                 }
                 catch (IOException)
+                {
+                }
+                catch (UnauthorizedAccessException)
                 {
                 }
             }

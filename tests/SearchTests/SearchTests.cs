@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data.Common;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Providers;
+using Providers.Helpers;
 using SearchLegacy;
 using Xunit;
 
@@ -123,14 +126,45 @@ namespace SearchTests
         }
     }
 
+    /// <summary>
+    /// A plug-in's provider that is not a library: the build copies this assembly into Searches.
+    /// </summary>
+    [SearchProvider]
+    public class NonLibraryProvider : IProvider
+    {
+        public string Title => "Non-library";
+        public Guid Guid => new Guid("0b6f3c1e-5d2a-4c8e-9f3b-7a1d2e4c6b8f");
+        public bool IsAvailable => false;
+        public bool IsRegisterable => false;
+        public bool IsLibrary => false;
+        public ISearch NewSearch(ISearchFolder searchScope, bool bRecursive, List<string> includeFilterList, List<string> includeIfNotFilterList, bool bIncludeFolders) => null;
+        public ISearchFolder RootFolder => null;
+        public ISearchFolder GetFolder(string path) => null;
+        public ISearchResult ConstructSearchResult(string Title, string URI, string CompositeURI, string ThumbnailURI, string PurchaseURI) => null;
+    }
+
+    /// <summary>
+    /// A search that runs until Release is set.
+    /// </summary>
+    class BlockingSearch : ThreadedSearch
+    {
+        public readonly ManualResetEvent Release = new ManualResetEvent(false);
+
+        public override void OnSearch(object sender, DoWorkEventArgs e)
+        {
+            Release.WaitOne();
+        }
+    }
+
     public class ProviderTests
     {
         [Fact]
-        public void TheLegacyPluginInSearchesPutsItsEightProvidersInLibraries()
+        public void TheLegacyPluginsProvidersGoToLibrariesAndANonLibraryProviderToProviders()
         {
             List<string> titles = SearchProviders.Instance.Libraries.Select(provider => provider.Title).ToList();
             Assert.Equal(8, titles.Count);
             Assert.Contains(@"Clipart\CD-G\CD-G\BACKGRND", titles);
+            Assert.Equal(new[] { "Non-library" }, SearchProviders.Instance.Providers.Select(provider => provider.Title));
         }
 
         [Fact]
@@ -146,12 +180,18 @@ namespace SearchTests
         }
 
         [Fact]
-        public void ASearchWithEmptyKeywordsDoesNotStart()
+        public void ASearchDoesNotStartWithEmptyKeywordsNorWhileOneIsRunning()
         {
             ISearch search = new CDGS11ClipartCD().NewSearch(null, true, new List<string>(), new List<string>(), false);
             search.Keywords = "";
             Assert.False(search.StartSearch());
             Assert.False(search.Running);
+
+            BlockingSearch running = new BlockingSearch();
+            running.Keywords = "cat";
+            Assert.True(running.StartSearch());
+            Assert.False(running.StartSearch());
+            running.Release.Set();
         }
     }
 }

@@ -28,6 +28,14 @@ namespace Providers.Helpers
             new BitmapImage(new Uri("pack://application:,,,/Providers;component/NoThumb.png",
             UriKind.Absolute));
 
+        // Frozen on the thread that made them, so that any thread, the STA loader's among them,
+        // may use them.
+        static FileSystemResult()
+        {
+            m_EmptyThumb.Freeze();
+            m_NoThumb.Freeze();
+        }
+
         private string _path;
 
         private Visibility m_Visibility = Visibility.Visible;
@@ -229,16 +237,17 @@ namespace Providers.Helpers
                             {
                                 LoadThumbSTA();
                             });
-                        // The fallback runs on its own STA thread. The getter returns the empty
-                        // placeholder at once, and the "Thumbnail" notification from that thread
-                        // replaces it.
-                        Thread aThread = new Thread(ts);
-                        aThread.SetApartmentState(ApartmentState.STA);
-                        aThread.Start();
-
                         //Temporarily Leave Blank
                         m_EmptyThumb.Freeze();
                         m_Thumbnail = m_EmptyThumb;
+
+                        // The fallback runs on its own STA thread, started after the placeholder
+                        // is set so that it cannot overwrite the real image. The getter returns the
+                        // empty placeholder at once, and the "Thumbnail" notification from that
+                        // thread replaces it.
+                        Thread aThread = new Thread(ts);
+                        aThread.SetApartmentState(ApartmentState.STA);
+                        aThread.Start();
                     }
                 }
 
@@ -364,6 +373,7 @@ namespace Providers.Helpers
 
             Shell32.DestroyIcon(hIcon);
             Shell32.DeleteObject(hBitmap);
+            bitmap.Dispose();
 
             return wpfBitmap;
 

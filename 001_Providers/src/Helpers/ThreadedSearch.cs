@@ -68,7 +68,6 @@ namespace Providers.Helpers
             // start your thread here
 
             this._worker.RunWorkerAsync();
-            // RunWorkerAsync throws InvalidOperationException while a search is still running.
             // Running is raised after the start so readers already see IsBusy true.
             this.NotifyPropertyChanged("Running");
             return true;
@@ -108,8 +107,9 @@ namespace Providers.Helpers
         {
             get
             {
-                // False for null or empty keywords. Whitespace-only keywords still allow a search.
-                return !string.IsNullOrEmpty(this.Keywords);
+                // False for null or empty keywords, and while a search, even a cancelled one, is
+                // still running. Whitespace-only keywords still allow a search.
+                return !string.IsNullOrEmpty(this.Keywords) && !this.Running;
             }
         }
 
