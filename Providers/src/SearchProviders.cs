@@ -73,12 +73,12 @@ namespace Providers
                 // The Searches Directory comes from the Blue Ray Version and contains all of the finished plug-in
                 // assemblies for searching.  The attribute mechanism allows us to find them all.
                 //
-                string strWPPath = Path.GetDirectoryName(this.GetType().Assembly.Location) + "\\Searches";
-                if (Directory.Exists(strWPPath))
+                string strSearchesPath = Path.GetDirectoryName(this.GetType().Assembly.Location) + "\\Searches";
+                if (Directory.Exists(strSearchesPath))
                 {
                     // Each DLL is tried on its own. A failure in one skips the rest of that file
                     // but not the other files.
-                    foreach (string strFile in Directory.GetFiles(strWPPath, "*.dll"))
+                    foreach (string strFile in Directory.GetFiles(strSearchesPath, "*.dll"))
                     {
                         try
                         {

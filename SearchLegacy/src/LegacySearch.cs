@@ -42,15 +42,15 @@ namespace SearchLegacy
                 return;
 
             bool bMatchExact = false;
-            string text = Keywords;
-            if (text.StartsWith("\"") && text.EndsWith("\""))
+            string strKeywords = Keywords;
+            if (strKeywords.StartsWith("\"") && strKeywords.EndsWith("\""))
             {
-                text = text.Trim('\"');
+                strKeywords = strKeywords.Trim('\"');
                 bMatchExact = true;
             }
             // A wildcard forces exact matching, so FindFolders does not wrap the keywords in
             // further asterisks.
-            if (text.Contains("*"))
+            if (strKeywords.Contains("*"))
             {
                 bMatchExact = true;
             }
@@ -58,7 +58,7 @@ namespace SearchLegacy
             if (m_provider.IsAvailable)
             {
                 // 100 is the whole progress share for this search.
-                RecursiveDBSearch(text, m_SearchScope.Path, m_bRecursive, bMatchExact, 100);
+                RecursiveDBSearch(strKeywords, m_SearchScope.Path, m_bRecursive, bMatchExact, 100);
             }
         }
 

@@ -43,7 +43,7 @@ namespace SearchLocal
           this.Title = di.Name.TrimEnd(System.IO.Path.DirectorySeparatorChar);
         }
       }
-      catch (Exception e)
+      catch (Exception)
       {
       }
     }
@@ -98,7 +98,7 @@ namespace SearchLocal
               this.m_subFolders.Add(new Folder(folder));
             }
           }
-          catch (Exception e2)
+          catch (Exception)
           {
           }
         }
@@ -149,7 +149,7 @@ namespace SearchLocal
               this.m_subFolders.Add(new Folder(drive));
             }
           }
-          catch (Exception e2)
+          catch (Exception)
           {
           }
         }
@@ -170,12 +170,12 @@ namespace SearchLocal
         rootKey.Close();
 
         string[] iconValues = iconValue.Split(',');
-        IntPtr hICon = Shell32.ExtractIcon(Win32API.GetModuleHandle(string.Empty),
+        IntPtr hIcon = Shell32.ExtractIcon(Win32API.GetModuleHandle(string.Empty),
            iconValues[0], System.Convert.ToInt32(iconValues[1]));
 
         // Icon.FromHandle does not take ownership of the handle, which is why it is destroyed
         // explicitly below.
-        System.Drawing.Icon myIcon = System.Drawing.Icon.FromHandle(hICon);
+        System.Drawing.Icon myIcon = System.Drawing.Icon.FromHandle(hIcon);
         Bitmap image = myIcon.ToBitmap();
         // GetHbitmap creates a separate GDI bitmap that the caller must delete.
         IntPtr hBitmap = image.GetHbitmap();
@@ -188,7 +188,7 @@ namespace SearchLocal
         // native handles are freed below.
         wpfBitmap.Freeze();
 
-        Win32API.DestroyIcon(hICon);
+        Win32API.DestroyIcon(hIcon);
         Win32API.DeleteObject(hBitmap);
         image.Dispose();
         return wpfBitmap;
@@ -299,7 +299,7 @@ namespace SearchLocal
               pidl = IntPtr.Zero;
             }
           }
-          catch (Exception e2)
+          catch (Exception)
           {
           }
           finally
@@ -327,10 +327,10 @@ namespace SearchLocal
         rootKey.Close();
 
         string[] iconValues = iconValue.Split(',');
-        IntPtr hICon = Shell32.ExtractIcon(Win32API.GetModuleHandle(string.Empty),
+        IntPtr hIcon = Shell32.ExtractIcon(Win32API.GetModuleHandle(string.Empty),
            iconValues[0], System.Convert.ToInt32(iconValues[1]));
        
-        System.Drawing.Icon myIcon = System.Drawing.Icon.FromHandle(hICon);
+        System.Drawing.Icon myIcon = System.Drawing.Icon.FromHandle(hIcon);
         Bitmap image = myIcon.ToBitmap();
         IntPtr hBitmap = image.GetHbitmap();
 
@@ -340,7 +340,7 @@ namespace SearchLocal
 
         wpfBitmap.Freeze();
 
-        Win32API.DestroyIcon(hICon);
+        Win32API.DestroyIcon(hIcon);
         Win32API.DeleteObject(hBitmap);
         image.Dispose();
         return wpfBitmap;

@@ -65,8 +65,7 @@ namespace SearchLocal
     {
       if (this.PropertyChanged != null)
       {
-        PropertyChangedEventArgs params1 = new PropertyChangedEventArgs("RootFolder");
-        PropertyChanged(this, params1);
+        PropertyChanged(this, new PropertyChangedEventArgs("RootFolder"));
       }
     }
 
@@ -88,7 +87,7 @@ namespace SearchLocal
           if (!((searchScope != null) && !(searchScope is MyComputerFolder) && (searchCrawlScope.IncludedInCrawlScope(searchScope.Path) == 0))) // We use WDS unless specifically NOT in the crawler (e.g. excluded, etc.)
             return new WDSSearch(searchScope, bRecursive, includeFilterList, includeIfNotTheseFilterList, bIncludeFolders);
         }
-        catch (Exception e)
+        catch (Exception)
         {
         }
       }
@@ -115,7 +114,7 @@ namespace SearchLocal
           if (searchManager != null)
             return true;
         }
-        catch (Exception e)
+        catch (Exception)
         {
         }
         return false;

@@ -78,7 +78,7 @@ namespace SearchLocal
             m_subFolders.Add(new MyComputerFolder());
             m_subFolders.Add(new NetworkFolder());
           }
-          catch (Exception e2)
+          catch (Exception)
           {
           }
         }

@@ -103,7 +103,7 @@ namespace SearchLocal
           }
         }
       }
-      catch (System.Exception e2)
+      catch (System.Exception)
       {
       }
       finally

@@ -37,23 +37,23 @@ namespace SearchLocal
       // Keywords as LegacySearch takes them: quoted text is an exact name, text with a '*' is a
       // pattern, and other text matches any name that contains it.
       bool bMatchExact = false;
-      string text = Keywords;
-      if (text.StartsWith("\"") && text.EndsWith("\""))
+      string strKeywords = Keywords;
+      if (strKeywords.StartsWith("\"") && strKeywords.EndsWith("\""))
       {
-        text = text.Trim('\"');
+        strKeywords = strKeywords.Trim('\"');
         bMatchExact = true;
       }
-      if (text.Contains("*"))
+      if (strKeywords.Contains("*"))
       {
         bMatchExact = true;
       }
       if (!bMatchExact)
       {
-        text = "*" + text + "*";
+        strKeywords = "*" + strKeywords + "*";
       }
 
       // A null scope walks My Computer. 100 is the whole progress share for this search.
-      SearchFolder(m_SearchScope ?? new MyComputerFolder(), text, 100);
+      SearchFolder(m_SearchScope ?? new MyComputerFolder(), strKeywords, 100);
     }
 
     void SearchFolder(ISearchFolder folder, string strPattern, double dTaskAmount)
