@@ -267,7 +267,7 @@ namespace SearchLocal
               return m_subFolders;  // empty
 
             // Next returns S_OK only when it fetched an item. Any other result ends the loop.
-            while (folderEnumerator.Next(1, out pidl, out fetched) == 0) // S_OK
+            while (folderEnumerator.Next(1, out pidl, out fetched) == Shell32.S_OK)
             {
               string title = ShellUtils.GetDisplayName(this.ShellFolder, pidl, Shell32.SHGDN.SHGDN_INFOLDER);
               string path = ShellUtils.GetDisplayName(this.ShellFolder, pidl, Shell32.SHGDN.SHGDN_FORPARSING);

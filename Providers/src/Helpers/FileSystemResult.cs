@@ -343,7 +343,7 @@ namespace Providers.Helpers
             // Lets get a handle to the shell32 ImageList of icons
             IntPtr imglst = IntPtr.Zero;
             Shell32.SHGetImageList(
-                4, // SHIL_JUMBO
+                (int)Shell32.SHIL.SHIL_JUMBO,
                 ref Shell32.IID_IImageList,
                 ref imglst);
 
@@ -351,8 +351,8 @@ namespace Providers.Helpers
             IntPtr hIcon =
                 Shell32.ImageList_GetIcon(
                 imglst,
-                Convert.ToInt32(shinfo.iIcon),
-                0);//ILD_IMAGE
+                shinfo.iIcon,
+                (int)Shell32.ILD_FLAGS.ILD_NORMAL);
             // FromHandle does not take ownership, so hIcon has to be released with DestroyIcon
             // below.
             System.Drawing.Icon icon = System.Drawing.Icon.FromHandle(hIcon);
