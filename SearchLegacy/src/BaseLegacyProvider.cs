@@ -210,13 +210,13 @@ return RootFolder != null && s_Database.IsAvailable;
 
                     foreach (string key in strNames)
                     {
-                        RegistryKey keyName = clipartKey.OpenSubKey(key);
-                        if (keyName != null)
+                        RegistryKey mediaKey = clipartKey.OpenSubKey(key);
+                        if (mediaKey != null)
                         {
-                            string strNewLabel = (string)keyName.GetValue("VolumeLabel");
+                            string strNewLabel = (string)mediaKey.GetValue("VolumeLabel");
                             if (strNewLabel == strLabel)
                             {
-                                strPath = (string)keyName.GetValue("Path");
+                                strPath = (string)mediaKey.GetValue("Path");
                                 strPath = Path.Combine(strPath, ContentSubFolder);
                                 if (Directory.Exists(strPath))
                                 {
@@ -226,10 +226,10 @@ return RootFolder != null && s_Database.IsAvailable;
                                 // Stops at the first subkey with a matching label, even when its
                                 // folder does not exist. Later subkeys with the same label are
                                 // never checked.
-                                keyName.Close();
+                                mediaKey.Close();
                                 break;
                             }
-                            keyName.Close();
+                            mediaKey.Close();
                         }
 
                     }

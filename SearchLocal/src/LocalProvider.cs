@@ -140,16 +140,16 @@ namespace SearchLocal
       {
         // The flag is set when the id already appears in the earlier snapshot. Only a process
         // missing from it is treated as spawned by control.exe.
-        bool isNew = false;
+        bool isOld = false;
         foreach (Process prevProcess in prevProcesses)
         {
           if (nextProcess.Id == prevProcess.Id) // not a new process
           {
-            isNew = true;
+            isOld = true;
             break;
           }
         }
-        if (!isNew)
+        if (!isOld)
         {
           // new process found, so enumerate its threads ...
           Win32API.CallBack callback = new Win32API.CallBack(BringWindowForward);
